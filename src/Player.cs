@@ -329,7 +329,7 @@ public class Player : MonoBehaviour
     /// Returns angle and distance from the ship to a target on a field that wraps every 100 units.
     /// Ship motion is applied to the background scroll, so the ship's own position is the negated
     /// background position. Each axis is wrapped so the gap is at most 50. Example: ship x 40 and
-    /// shifted target x -45 give a gap of 85, so the target moves to 55 and the gap becomes 15.
+    /// target x -45 give a gap of 85, so the target moves to 55 and the gap becomes 15.
     /// </summary>
     TargetData getAlienData(GameObject target) {
         Vector2 thisPos = bgScroll.getPosition();
@@ -337,17 +337,8 @@ public class Player : MonoBehaviour
         float thisY = -thisPos.y;
 
         Vector2 targetPos = scrolls[target.GetInstanceID()].getPosition();
-        float flipX = 50f;
-        float flipY = 50f;
-        if (thisX < 0f) {
-            flipX = -50f;
-        }
-        if (thisY < 0f) {
-            flipY = -50f;
-        }
-
-        float x = targetPos.x + flipX;
-        float y = targetPos.y + flipY;
+        float x = targetPos.x;
+        float y = targetPos.y;
 
         if (thisX > x) {
             if (thisX - x > 50f) {
