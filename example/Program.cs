@@ -27,7 +27,7 @@ public static class Program
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
-            if (!run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+            if (!command(line))
             {
                 Console.WriteLine("unknown command, key or name: " + line);
             }
@@ -35,8 +35,10 @@ public static class Program
         }
     }
 
-    static bool run(string[] words)
+    // Runs one command; false when the command, key or name is unknown.
+    public static bool command(string line)
     {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string arg = words.Length > 1 ? words[1] : null;
         switch (words.FirstOrDefault())
         {
