@@ -29,7 +29,7 @@ namespace UnityEngine
         public static void Frame(float seconds)
         {
             Time.advance(seconds);
-            List<GameObject> live = objects.Where(o => o.activeInHierarchy).ToList();
+            List<GameObject> live = liveObjects();
             List<MonoBehaviour> fresh = behaviours(live).Where(b => !b.started).ToList();
             fresh.ForEach(b => send(b, "Awake"));
             foreach (MonoBehaviour b in fresh)
@@ -72,9 +72,12 @@ namespace UnityEngine
             SceneManager.scenes[scene]();
         }
 
+        // The live objects, in creation order.
+        internal static List<GameObject> liveObjects() => objects.Where(o => o.activeInHierarchy).ToList();
+
         static IEnumerable<MonoBehaviour> behaviours(IEnumerable<GameObject> live) => live.SelectMany(o => o.components.OfType<MonoBehaviour>());
 
-        static List<MonoBehaviour> startedBehaviours() => behaviours(objects.Where(o => o.activeInHierarchy)).Where(b => b.started).ToList();
+        static List<MonoBehaviour> startedBehaviours() => behaviours(liveObjects()).Where(b => b.started).ToList();
 
         // Calls a message method, private ones too; an exception is logged and the frame goes on.
         static void send(object target, string message, params object[] args)

@@ -46,7 +46,7 @@ namespace UnityEngine
     {
         // The first live collider, in creation order, whose box holds the point, else null.
         public static Collider2D OverlapPoint(Vector2 point) =>
-            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).FirstOrDefault(c => c.holds(point));
+            Engine.liveObjects().SelectMany(o => o.components.OfType<Collider2D>()).FirstOrDefault(c => c.holds(point));
     }
 
     public class SpriteRenderer : Component
