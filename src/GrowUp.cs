@@ -18,13 +18,17 @@ public class GrowUp : MonoBehaviour
         myText = gameObject.GetComponent<Text>();
         myText.color = new Color(1.0f, 0.0f, 0.0f, 1.0f);
         myText.fontSize = startFontSize;
-        Destroy(gameObject, 1.0f);
     }
 
     // Update is called once per frame
     void Update()
     {
         float diff = Time.unscaledTime - startTime;
+        // Removed after 1 s of unscaled time; a delayed Destroy would wait out a pause.
+        if (diff >= 1.0f)
+        {
+            Destroy(gameObject);
+        }
 
         // The size grows by 158 per second from 2. At 0.5 s it is 81, and it reaches 160 at 1 s.
         int size = (int) ((endFontSize - startFontSize) * diff + startFontSize);

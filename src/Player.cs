@@ -468,6 +468,7 @@ public class Player : MonoBehaviour
                 setLevel(21, true);
                 Time.timeScale = 1f;
                 paused = false;
+                pauseSwitchControl.off();
             }
             else if (abortCollider == Physics2D.OverlapPoint(v2)) {
                 Application.Quit();
