@@ -104,7 +104,7 @@ public class AlienBrain : MonoBehaviour
                 breaking = 0;
                 maxVelocity = 6f;
                 angle = Random.Range(0f, 360f);
-                alienColor = new Color(1, (float)0.647, 0);
+                alienColor = new Color(1, 0.647f, 0);
                 points = 200;
                 type = 2;
                 break;
@@ -142,7 +142,7 @@ public class AlienBrain : MonoBehaviour
                 maxVelocity = 5f;
                 angle = Random.Range(0f, 360f);
                 targetAngle = Random.Range(0f, 360f);
-                alienColor = new Color((float)0.5, 0, (float)0.5);
+                alienColor = new Color(0.5f, 0, 0.5f);
                 points = 400;
                 type = 3;
                 break;
@@ -169,36 +169,36 @@ public class AlienBrain : MonoBehaviour
         {
             if (type == 1)
             {
-                spheres[i].transform.localScale = new Vector3((float)0.3,(float)0.3,(float)0.3);
+                spheres[i].transform.localScale = new Vector3(0.3f,0.3f,0.3f);
                 
             }
             else
             {
-                spheres[i].transform.localScale = new Vector3((float)0, (float)0, (float)0);
+                spheres[i].transform.localScale = new Vector3(0, 0, 0);
             }
         }
         for (int i = 0; i < cubes.Length; i++)
         {
             if (type == 2)
             {
-                cubes[i].transform.localScale = new Vector3((float)0.3, (float)0.3, (float)0.3);
+                cubes[i].transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
                 
             }
             else
             {
-                cubes[i].transform.localScale = new Vector3((float)0, (float)0, (float)0);
+                cubes[i].transform.localScale = new Vector3(0, 0, 0);
             }
         }
         for (int i = 0; i < cones.Length; i++)
         {
             if (type == 3)
             {
-                cones[i].transform.localScale = new Vector3((float) .2, (float) .2, (float).2);
+                cones[i].transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
                 
             }
             else
             {
-                cones[i].transform.localScale = new Vector3((float)0, (float)0, (float)0);
+                cones[i].transform.localScale = new Vector3(0, 0, 0);
             }
         }
         for (int i = 0; i < pluses.Length; i++)
@@ -210,7 +210,7 @@ public class AlienBrain : MonoBehaviour
             }
             else
             {
-                pluses[i].transform.localScale = new Vector3((float)0, (float)0, (float)0);
+                pluses[i].transform.localScale = new Vector3(0, 0, 0);
             }
         }
     }

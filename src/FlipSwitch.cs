@@ -5,7 +5,7 @@ public class FlipSwitch : MonoBehaviour
     private GameObject down;
     private GameObject up;
     private Vector3 invisible = new Vector3(0, 0, 0);
-    private Vector3 visible = new Vector3((float)0.2325581, (float)0.5263158, 1);
+    private Vector3 visible = new Vector3(0.2325581f, 0.5263158f, 1);
 
     // Start is called before the first frame update
     void Start()

@@ -67,7 +67,7 @@ public class OpenGame : MonoBehaviour
             // be listed in the build settings.
             instructions.transform.localScale = new Vector3(0, 0, 0);
             instructionsShadow.transform.localScale = new Vector3(0, 0, 0);
-            oneMoment.transform.localScale = new Vector3((float)0.7, (float)0.7, 1);
+            oneMoment.transform.localScale = new Vector3(0.7f, 0.7f, 1);
             oneMomentShadow.transform.localScale = new Vector3(1, 1, 1);
             SceneManager.LoadScene("MainScene");
         }

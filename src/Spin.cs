@@ -31,10 +31,10 @@ public class Spin : MonoBehaviour
         {
             degrees = degrees - 360;
         }
-        float angle = ((float)degrees / 360) * (2 * Mathf.PI); //degrees to rads
+        float angle = (degrees / 360) * (2 * Mathf.PI); //degrees to rads
         // For example, z = 45 doubles to 90, sin is 1 and scale is maxScale (1.2). At z = 0 it is
         // minScale. A multiplier of 2 gives four pulses per turn.
-        float radius = (float)(minScale + (maxScale - minScale) * (float)System.Math.Abs(System.Math.Sin(angle) )); //radius "undulates"
+        float radius = minScale + (maxScale - minScale) * (float)System.Math.Abs(System.Math.Sin(angle) ); //radius "undulates"
         Vector3 newSize = new Vector3(radius, radius, 1);
         transform.localScale = newSize;
 
