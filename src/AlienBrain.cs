@@ -20,7 +20,7 @@ public class AlienBrain : MonoBehaviour
     private BgScroll bgScroll;
     private float acceleration;
     private float timing;
-    private float breaking;
+    private float braking;
     private float targetAngle;
     private float turnVelocity;
     private int points;
@@ -83,7 +83,7 @@ public class AlienBrain : MonoBehaviour
         {
             case 0:
                 acceleration = 0;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 4f;
                 angle = Random.Range(0f, 360f);
                 alienColor = Color.white;
@@ -92,7 +92,7 @@ public class AlienBrain : MonoBehaviour
                 break;
             case 1:
                 acceleration = 1;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 6f;
                 angle = Random.Range(0f, 360f);
                 alienColor = Color.red;
@@ -101,7 +101,7 @@ public class AlienBrain : MonoBehaviour
                 break;
             case 2:
                 acceleration = 1;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 6f;
                 angle = Random.Range(0f, 360f);
                 alienColor = new Color(1, 0.647f, 0);
@@ -110,7 +110,7 @@ public class AlienBrain : MonoBehaviour
                 break;
             case 3:
                 acceleration = 1;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 4f;
                 angle = Random.Range(0f, 360f);
                 alienColor = Color.yellow;
@@ -119,7 +119,7 @@ public class AlienBrain : MonoBehaviour
                 break;
             case 4:
                 acceleration = 1;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 4f;
                 angle = Random.Range(0f, 360f);
                 alienColor = Color.green;
@@ -128,7 +128,7 @@ public class AlienBrain : MonoBehaviour
                 break;
             case 5:
                 acceleration = 1;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 7f;
                 angle = Random.Range(0f, 360f);
                 targetAngle = Random.Range(0f, 360f);
@@ -138,7 +138,7 @@ public class AlienBrain : MonoBehaviour
                 break;
             case 6:
                 acceleration = 1;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 5f;
                 angle = Random.Range(0f, 360f);
                 targetAngle = Random.Range(0f, 360f);
@@ -148,7 +148,7 @@ public class AlienBrain : MonoBehaviour
                 break;
             default:
                 acceleration = 0;
-                breaking = 0;
+                braking = 0;
                 maxVelocity = 4f;
                 angle = Random.Range(0f, 360f);
                 alienColor = Color.white;
@@ -229,14 +229,14 @@ public class AlienBrain : MonoBehaviour
                 break;
             case 1:
                 acceleration = 1;
-                // breaking runs 0..1 with period 3π ≈ 9.4 s. At t ≈ 4.7 s, cos(t/3) is 0 and the
+                // braking runs 0..1 with period 3π ≈ 9.4 s. At t ≈ 4.7 s, cos(t/3) is 0 and the
                 // speed cap is full; at t = 0 and t ≈ 9.4 s the cap is zero.
-                breaking = Mathf.Abs(Mathf.Cos(timing / 3.0f));
+                braking = Mathf.Abs(Mathf.Cos(timing / 3.0f));
                 break;
             case 2:
                 acceleration = 1;
 
-                breaking = Mathf.Abs(Mathf.Cos(timing / 3.0f));
+                braking = Mathf.Abs(Mathf.Cos(timing / 3.0f));
 
                 // 45 degrees per second gives a full circle every 8 s. With constant thrust the
                 // unit loops.
@@ -283,7 +283,7 @@ public class AlienBrain : MonoBehaviour
                     targetAngle = Random.Range(0f, 360f);
                 }
 
-                breaking = Mathf.Abs(Mathf.Cos(timing/3.0f));
+                braking = Mathf.Abs(Mathf.Cos(timing/3.0f));
 
                 if (angle > 360)
                 {
@@ -324,9 +324,9 @@ public class AlienBrain : MonoBehaviour
 
         Vector2 accVel = new Vector2(Mathf.Cos(radians) * acceleration * Time.deltaTime, Mathf.Sin(radians) * acceleration * Time.deltaTime);
 
-        // The cap is maxVelocity × (1 − breaking). For example, mode 1 with breaking 0.5 gives 6 ×
-        // 0.5 = 3. At breaking 1 the velocity is cut to zero at once rather than slowed.
-        bgScroll.setVelocity(Vector2.ClampMagnitude(bgScroll.getVelocity() + accVel, maxVelocity * (1.0f - breaking)));
+        // The cap is maxVelocity × (1 − braking). For example, mode 1 with braking 0.5 gives 6 ×
+        // 0.5 = 3. At braking 1 the velocity is cut to zero at once rather than slowed.
+        bgScroll.setVelocity(Vector2.ClampMagnitude(bgScroll.getVelocity() + accVel, maxVelocity * (1.0f - braking)));
 
     }
 }

@@ -21,9 +21,9 @@ public class StartFunctions : MonoBehaviour
             for (int i = 0; i < craterTypes.Length; i++)
             {
                 // x and y each fall in [-50, 50], and z is always 0.
-                float randomValue = Random.Range(-maxRange, maxRange);
-                float randomValue2 = Random.Range(-maxRange, maxRange);
-                Instantiate(craterTypes[i], new Vector3(randomValue, randomValue2, 0), Quaternion.identity, transform);
+                float x = Random.Range(-maxRange, maxRange);
+                float y = Random.Range(-maxRange, maxRange);
+                Instantiate(craterTypes[i], new Vector3(x, y, 0), Quaternion.identity, transform);
             }
     }
 

@@ -38,8 +38,7 @@ public class OpenGame : MonoBehaviour
         // text.
         if (SystemInfo.deviceType != DeviceType.Handheld)
         {
-            Text thisis = instructions.GetComponent<Text>();
-            thisis.text = desktopInstructions;
+            instructions.GetComponent<Text>().text = desktopInstructions;
             Text[] shadows = instructionsShadow.GetComponentsInChildren<Text>();
             foreach (Text txt in shadows)
             {
@@ -51,17 +50,17 @@ public class OpenGame : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        bool flag = false;
+        bool pressed = false;
         if (Input.touchCount > 0)
         {
-            flag = true;
+            pressed = true;
         } else if (Input.GetMouseButton(0))
         {
             // GetMouseButton is true on every frame the button is held, not just the frame it is
             // pressed.
-            flag = true;
+            pressed = true;
         }
-        if (flag)
+        if (pressed)
         {
             // Instructions are hidden and the wait message shown before the load. MainScene must
             // be listed in the build settings.

@@ -147,7 +147,7 @@ public class Player : MonoBehaviour
     /// <summary>
     /// Time of the previous hit, used for the 5 s chain window.
     /// </summary>
-    float lastScore;
+    float lastHitTime;
 
     float metersConversion = 10f;
     int maxSpeedInMetersPerSecond = 50;
@@ -1023,12 +1023,12 @@ public class Player : MonoBehaviour
 
         level = levelToSet;
         chainMult = 1;
-        lastScore = 0f;
+        lastHitTime = 0f;
         countDisplay.text = level + " unit";
         for (int i = 0; i < level; i++) {
             GameObject instance = Instantiate(alien, background.transform);
-            int mod = i % (fullMode ? 7 : 3);
-            instance.GetComponent<AlienBrain>().setMode(mod);
+            int mode = i % (fullMode ? 7 : 3);
+            instance.GetComponent<AlienBrain>().setMode(mode);
             addAlien(instance);
         }
 
@@ -1059,14 +1059,14 @@ public class Player : MonoBehaviour
     }
 
     void showDelayedScoreBubble(int s) {
-        StartCoroutine(waiter(s));
+        StartCoroutine(delayedChainBonus(s));
     }
 
     /// <summary>
     /// The chain bonus reaches score only after 0.75 s of scaled time. It therefore lands after any
     /// all-clear doubling from the same hit, is not doubled, and waits while the game is paused.
     /// </summary>
-    IEnumerator waiter(int s) {
+    IEnumerator delayedChainBonus(int s) {
         yield return new WaitForSeconds(0.75f);
 
         score += s;
@@ -1076,10 +1076,10 @@ public class Player : MonoBehaviour
     }
 
     void showDelayedBubble(string s, float t) {
-        StartCoroutine(anotherWaiter(s, t));
+        StartCoroutine(delayedBubble(s, t));
     }
 
-    IEnumerator anotherWaiter(string s, float t) {
+    IEnumerator delayedBubble(string s, float t) {
         yield return new WaitForSeconds(t);
 
         GameObject obj = Instantiate(scoreBubble, canvas.transform);
@@ -1136,7 +1136,7 @@ public class Player : MonoBehaviour
             // A hit within 5 s of the previous one adds a chain bonus of 1000 × chainMult and then
             // raises the multiplier. The first hit of a chain gets none. Example: hits at 10 s, 13
             // s and 16 s give no bonus, then 1000, then 2000.
-            if (Time.time - lastScore < 5f) {
+            if (Time.time - lastHitTime < 5f) {
                 showDelayedScoreBubble(1000 * chainMult);
                 chainMult++;
                 multiplied = true;
@@ -1144,7 +1144,7 @@ public class Player : MonoBehaviour
             else {
                 chainMult = 1;
             }
-            lastScore = Time.time;
+            lastHitTime = Time.time;
 
             // check for switch target
             bool switchTarget = false;
@@ -1162,7 +1162,7 @@ public class Player : MonoBehaviour
                 scoreDisplay.text = score.ToString("D7");
                 // Shown later when a chain bubble is due, so the two bubbles do not appear
                 // together.
-                float durr = multiplied ? 1.5f : 0.75f;
+                float colorBubbleDelay = multiplied ? 1.5f : 0.75f;
 
                 string modeStr = "WHITE";
                 switch (hitBrain.getMode()) {
@@ -1192,7 +1192,7 @@ public class Player : MonoBehaviour
                         break;
                 }
 
-                showDelayedBubble("+" + (thisScore * 10) + " ALL " + modeStr, durr);
+                showDelayedBubble("+" + (thisScore * 10) + " ALL " + modeStr, colorBubbleDelay);
             }
 
             // managing aliens
@@ -1211,15 +1211,15 @@ public class Player : MonoBehaviour
             fuelDisplay.text = ((int)power) + " kWh";
 
             // check for done
-            int c = countAliens();
+            int aliensLeft = countAliens();
             // Doubles everything scored so far, including this hit and its colour bonus, but not a
-            // chain bonus still waiting in waiter.
-            if (c == 0) {
+            // chain bonus still waiting in delayedChainBonus.
+            if (aliensLeft == 0) {
                 // check for all clear
                 score *= 2;
                 scoreDisplay.text = score.ToString("D7");
-                float dur = multiplied ? 2.25f : 1.5f;
-                showDelayedBubble("x2 ALL CLEAR", dur);
+                float clearBubbleDelay = multiplied ? 2.25f : 1.5f;
+                showDelayedBubble("x2 ALL CLEAR", clearBubbleDelay);
 
                 if (sfxOn) {
                     sounds[2].Play();
@@ -1232,7 +1232,7 @@ public class Player : MonoBehaviour
                 if (sfxOn) {
                     sounds[1].Play(); // point removal sound
                 }
-                countDisplay.text = c + " unit";
+                countDisplay.text = aliensLeft + " unit";
                 if (switchTarget) {
                     if (trackOn) {
                         setCurrentTarget(getRandomAlien());
