@@ -32,9 +32,9 @@ public class GrowUp : MonoBehaviour
 
         // The size grows by 158 per second from 2. At 0.5 s it is 81, and it reaches 160 at 1 s.
         int size = (int) ((endFontSize - startFontSize) * diff + startFontSize);
-        if (size > 160)
+        if (size > endFontSize)
         {
-            size = 160;
+            size = endFontSize;
         }
         myText.fontSize = size;
 

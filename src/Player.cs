@@ -376,8 +376,7 @@ public class Player : MonoBehaviour
         // With both gaps wrapped to at most 50, dist never exceeds about 70.7.
         float dist = Mathf.Sqrt((y - thisY) * (y - thisY) + (x - thisX) * (x - thisX));
 
-        TargetData targetData = new TargetData { radAngleToTarget = rads, angleToTarget = degs, dist = dist };
-        return targetData;
+        return new TargetData { radAngleToTarget = rads, angleToTarget = degs, dist = dist };
     }
 
     /// <summary>
@@ -881,9 +880,8 @@ public class Player : MonoBehaviour
             }
 
             // timer
-            float nowTime = Time.time;
             // Time.time is scaled time, so the clock stops while paused.
-            float elapsedTime = nowTime - levelStartTime;
+            float elapsedTime = Time.time - levelStartTime;
             float remainingTime = maxTimeAllowed - elapsedTime;
             if (remainingTime <= 0f) {
                 remainingTime = 0f;
@@ -934,17 +932,14 @@ public class Player : MonoBehaviour
                     targetHeadingDisplay.text = (int)currentTargetAlienBrain.getHeading() + " deg";
 
                     TargetData targetData = getAlienData(currentTarget);
-                    float radAngleToTarget = targetData.radAngleToTarget;
-                    float angleToTarget = targetData.angleToTarget;
-                    float dist = targetData.dist;
 
                     arrow.color = currentTargetAlienBrain.getModeColor();
-                    pointer.transform.localEulerAngles = new Vector3(0f, 0f, angleToTarget);
+                    pointer.transform.localEulerAngles = new Vector3(0f, 0f, targetData.angleToTarget);
 
-                    targetDistanceDisplay.text = (int)(dist * metersConversion) + " m";
+                    targetDistanceDisplay.text = (int)(targetData.dist * metersConversion) + " m";
 
                     // radar
-                    updateRadar(radAngleToTarget, dist, degTargetVector);
+                    updateRadar(targetData.radAngleToTarget, targetData.dist, degTargetVector);
 
                     // With tracking off and more than one alien, the closest alien is picked again
                     // every frame.

@@ -35,8 +35,7 @@ public class Spin : MonoBehaviour
         // For example, z = 45 doubles to 90, sin is 1 and scale is maxScale (1.2). At z = 0 it is
         // minScale. A multiplier of 2 gives four pulses per turn.
         float radius = minScale + (maxScale - minScale) * (float)System.Math.Abs(System.Math.Sin(angle) ); //radius "undulates"
-        Vector3 newSize = new Vector3(radius, radius, 1);
-        transform.localScale = newSize;
+        transform.localScale = new Vector3(radius, radius, 1);
 
         transform.localPosition = initialPosition; //Fix position
     }
